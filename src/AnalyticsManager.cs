@@ -270,7 +270,7 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
         param.Add(new AnalyticsParameter("coinsCost", cost));
         param.Add(new AnalyticsParameter("coinsHave", PlayerDataManager.Coins));
 
-        LogEvent("petPurchaseScreenButtonPressed", param);
+        LogEvent("petPurchaseScreenSuccess", param);
     }
 
     public void PetChargeShown(string petId, int cost)

@@ -38,5 +38,7 @@ public class LocalNotificationManager : Singleton<LocalNotificationManager>
 
     private void ScheduleNotifications()
     {
+        foreach (var notification in data.notifications)
+            impl.Schedule(notification.text, notification.secondsToFire);
     }
 }

@@ -9,7 +9,8 @@ namespace VideoAds {
             MainMenuButton,
             ChargeBoosterPopup,
             NoMovesChargeBoosterPopup,
-            UnlockPetPopup
+            UnlockPetPopup,
+            FreeCoins
         }
         #endregion
 
@@ -41,7 +42,7 @@ namespace VideoAds {
         }
 
         public static bool HasVideoAd (VideoPlacement placement) {
-            return false;
+            return provider.HasVideo(placement);
         }
 
         public static void ShowVideoAd (VideoPlacement placement, Action<bool> rewardCallback) {

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public class AnalyticsImplFactory
+{
+    public List<BaseAnalyticsImpl> GetImpls()
+    {
+        return new List<BaseAnalyticsImpl> { new FirebaseAnalyticsImpl() };
+    }
+}

@@ -84,8 +84,10 @@ public static class Host
 				Execute("move " + words[2] + " " + words[3]);
 				return Execute("release");
 			case "press":
-				var tray = Find<ShapeTray>();
-				heldShape = tray.CurrentShapes[int.Parse(words[1])];
+				var shapes = Find<ShapeTray>().CurrentShapes;
+				if (int.Parse(words[1]) >= shapes.Count)
+					return "No tray shape " + words[1] + "\n";
+				heldShape = shapes[int.Parse(words[1])];
 				Input.SetTouch(Camera.main.WorldToScreenPoint(heldShape.transform.position));
 				break;
 			case "move":
@@ -113,6 +115,7 @@ public static class Host
 				break;
 			case "quit":
 				Engine.Broadcast("OnApplicationQuit");
+				Engine.Reset();
 				return null;
 			case "show":
 				return Show();

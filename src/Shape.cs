@@ -159,7 +159,7 @@ public class Shape : MonoBehaviour
       // up with the existing tile keys.
       for (int i = 0; i < pruneList.Count; i++)
       {
-         if (shapeRotation == 90)
+         if (shapeRotation == 90 || shapeRotation == -270)
          {
             pruneList[i] = new Vector2Int(pruneList[i].y, -pruneList[i].x);
          }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace ChartboostSDK
 {
-	public enum CBImpressionError { Internal = 0, NoAdFound = 6 }
+	public enum CBImpressionError { NoAdFound = 6 }
 
 	public sealed class CBLocation
 	{

@@ -224,7 +224,9 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public void Play() { }
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
 	}
 
 	/// <summary>Editor drawing only: nothing is drawn.</summary>

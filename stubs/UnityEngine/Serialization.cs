@@ -304,7 +304,8 @@ namespace StandIn
 					return list;
 				}
 				var obj = NewSerializable(t);
-				SetFields(obj, (JObject)token);
+				// A UnityEvent such as a Button's onClick may be written as its list of persistent calls.
+				SetFields(obj, token is JArray && typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(t) ? new JObject { ["calls"] = token } : (JObject)token);
 				return obj;
 			}
 

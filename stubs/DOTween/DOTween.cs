@@ -138,7 +138,7 @@ namespace DG.Tweening
 				if (time >= t.Key && !t.Value.TargetGone)
 					t.Value.Render(time - t.Key);
 			foreach (var c in callbacks)
-				if (c.Key <= time && c.Key > rendered || (c.Key == 0 && rendered < 0))
+				if (c.Key <= time && c.Key > rendered)
 					c.Value();
 			rendered = time;
 		}

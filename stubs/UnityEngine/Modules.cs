@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public int buildIndex;
-		public string name;
 	}
 
 	public static class SceneManager
@@ -22,7 +21,7 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(sceneBuildIndex); }
 
-		public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.ActiveScene, name = Engine.ActiveSceneName }; }
+		public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.ActiveScene }; }
 	}
 }
 

@@ -126,7 +126,7 @@ public static class Host
 		return "";
 	}
 
-	private static T Find<T>() where T : Component
+	public static T Find<T>() where T : Component
 	{
 		return Engine.Objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
 	}

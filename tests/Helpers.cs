@@ -74,11 +74,6 @@ public static class Game
 		Run("click PlayButton");
 	}
 
-	public static T Find<T>() where T : Component
-	{
-		return Engine.Objects.Select(o => o.GetComponent<T>()).LastOrDefault(c => c != null);
-	}
-
 	public static string Text(string name)
 	{
 		var text = Engine.Objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<Text>()).LastOrDefault(t => t != null);
@@ -97,7 +92,17 @@ public static class Game
 
 	public static int Number(string name) { return int.Parse(Text(name).TrimStart('x')); }
 
-	public static Board Board { get { return Find<Board>(); } }
+	public static Board Board { get { return Host.Find<Board>(); } }
+
+	public static IEnumerable<BoardTile> Tiles { get { return Board.Tiles.Cast<BoardTile>(); } }
+
+	/// <summary>Unlocks a pet with charges and picks it for the next run.</summary>
+	public static void UsePet(BoosterType type, int charges)
+	{
+		PlayerDataManager.UnlockBooster(type);
+		PlayerDataManager.AddBooster(type, charges);
+		PlayerDataManager.CurrentBooster = type;
+	}
 
 	/// <summary>A shape built from its data as the factory builds one, for setting up the board.</summary>
 	public static Shape Make(string data, TileContent.ContentType food = TileContent.ContentType.Meat, int rightTurns = 0)
@@ -125,7 +130,7 @@ public static class Game
 				Put("Single", x, y, 0, food);
 	}
 
-	public static List<Shape> Tray { get { return Find<ShapeTray>().CurrentShapes; } }
+	public static List<Shape> Tray { get { return Host.Find<ShapeTray>().CurrentShapes; } }
 
 	/// <summary>
 	/// Drags a tray shape to a free spot: lowest first when lines should clear, else the spot that
@@ -174,5 +179,11 @@ public static class Game
 			Run("wait 0.1");
 		}
 		return condition();
+	}
+
+	/// <summary>Fills the board without clearing lines until the pet's continue popup asks.</summary>
+	public static bool PlayUntilNoMoves()
+	{
+		return PlayUntil(() => Active("ContinuePopup(Clone)"), clearLines: false);
 	}
 }

@@ -39,7 +39,7 @@ public class JobTests
 		Game.ToMenu();
 		Assert.Equal("50", Game.Text("Coins"));
 		Assert.Equal("Rank 2", Game.Text("Rank"));
-		Assert.Equal(0.1f, Game.Find<UnityEngine.UI.Slider>().value);
+		Assert.Equal(0.1f, Host.Find<UnityEngine.UI.Slider>().value);
 		Assert.Equal("Highscore\n 42", Game.Text("Highscore"));
 	}
 
@@ -77,7 +77,7 @@ public class JobTests
 		Assert.True(AudioManager.SndfxMuted);
 		Game.Run("click PlayButton", "click SettingsButton", "drag 0 3 3");
 		Assert.True(Game.Active("RestartButton"));
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 		Game.Run("click HomeButton", "wait 0.1");
 		Assert.Equal("MainScreen", Engine.ActiveSceneName);
 	}
@@ -159,7 +159,7 @@ public class JobTests
 		var blocked = Enumerable.Range(0, 64).Select(i => new Vector2Int(i % 8, i / 8)).First(a => !Game.Board.CanPlaceShapeAt(shape, a));
 		Game.Run("drag " + index + " " + blocked.x + " " + blocked.y, "wait 0.3");
 		Assert.Equal(shape.initialPosition - shape.Center, shape.transform.localPosition);
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 
 		Game.Run("press " + index, "move 3 3");
 		var target = Game.Board.Tiles[3 + shape.Coordinates[0].x, 3 + shape.Coordinates[0].y];
@@ -169,11 +169,11 @@ public class JobTests
 		Assert.Equal(before.Select(c => new Vector2Int(c.y, -c.x)), shape.Coordinates);
 		Game.Run("key W", "release");
 		Assert.Equal(2, Game.Tray.Count);
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 
 		Assert.True(Game.Place(true) && Game.Place(true));
 		Assert.Equal(3, Game.Tray.Count);
-		Assert.Contains(Game.Board.Tiles.Cast<BoardTile>(), t => !t.IsVacant);
+		Assert.Contains(Game.Tiles, t => !t.IsVacant);
 	}
 
 	[Fact]
@@ -187,9 +187,9 @@ public class JobTests
 		Game.Run("wait 0.05");
 		Assert.Equal("45", Game.Text("Score"));
 		Assert.Equal("2 Lines!\n", Game.Text("MultipleLineText"));
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 		Game.Run("wait 1");
-		Assert.Equal(2, Game.Find<BoosterAnimationController>().animator.GetInteger("PlayChomp"));
+		Assert.Equal(2, Host.Find<BoosterAnimationController>().animator.GetInteger("PlayChomp"));
 		Game.Run("wait 3");
 		Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<TileContent>() != null && o.transform.parent == null);
 	}
@@ -207,7 +207,7 @@ public class JobTests
 		var color = Resources.Load<BoardGraphicData>("Stages/Stage2Graphics").boardColor1;
 		Assert.Equal(color, Game.Board.Tiles[0, 0].GetComponent<SpriteRenderer>().color);
 		for (int i = 0; i < 20; i++)
-			Assert.Contains(Game.Find<ShapeFactory>().GetShape().Difficulty, new[] { ShapeDifficulty.Easy, ShapeDifficulty.Medium, ShapeDifficulty.Hard });
+			Assert.Contains(Host.Find<ShapeFactory>().GetShape().Difficulty, new[] { ShapeDifficulty.Easy, ShapeDifficulty.Medium, ShapeDifficulty.Hard });
 		Game.Run("wait 2");
 		Assert.False(Game.Active("StageUpText"));
 	}
@@ -222,7 +222,7 @@ public class JobTests
 		Game.Put("Line2", 7, 7, rightTurns: 1);
 		Game.Run("wait 0.05");
 		Assert.Equal("+3 coins!", Game.Text("CoinsGet"));
-		Assert.Equal(3 + 5 * Game.Find<StageManager>().CurrentStage, PlayerDataManager.Coins);
+		Assert.Equal(3 + 5 * Host.Find<StageManager>().CurrentStage, PlayerDataManager.Coins);
 		Assert.Equal(PlayerDataManager.Coins.ToString(), Game.Text("Coins"));
 	}
 
@@ -236,8 +236,8 @@ public class JobTests
 		Game.Fill(2, 4, 2, 3);
 		Game.Run("tap BoosterManager", "wait 0.5");
 		Assert.Equal("x2", Game.Text("BoosterAmount"));
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant));
-		Assert.True(Game.Find<BoosterAnimationController>().animator.GetBool("BoosterActivation"));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
+		Assert.True(Host.Find<BoosterAnimationController>().animator.GetBool("BoosterActivation"));
 		Game.Run("wait 5.1");
 		Assert.True(Game.Active("Arrow"));
 		PlayerDataManager.AddBooster(BoosterType.SpaceClear, -2);
@@ -251,8 +251,8 @@ public class JobTests
 	{
 		Game.Start();
 		Game.ToGameplay();
-		Assert.True(Game.PlayUntil(() => Game.Active("ContinuePopup(Clone)"), clearLines: false));
-		var pet = Game.Find<BoosterAnimationController>().animator;
+		Assert.True(Game.PlayUntilNoMoves());
+		var pet = Host.Find<BoosterAnimationController>().animator;
 		Game.Run("wait 0.5");
 		Assert.True(pet.GetBool("IsCrying"));
 		Assert.True(Game.Active("GrayBackground"));
@@ -260,7 +260,7 @@ public class JobTests
 		Game.Run("click YesButton", "wait 0.1");
 		Assert.False(Game.Active("ContinuePopup(Clone)") || Game.Active("GrayBackground") || pet.GetBool("IsCrying"));
 		Assert.Equal(2, PlayerDataManager.GetBoosterAmount(BoosterType.SpaceClear));
-		Assert.True(Game.PlayUntil(() => Game.Active("ContinuePopup(Clone)"), clearLines: false));
+		Assert.True(Game.PlayUntilNoMoves());
 		Game.Run("click NoButton");
 		Assert.True(Game.Active("GameOverPopup(Clone)"));
 	}
@@ -270,7 +270,7 @@ public class JobTests
 	{
 		Game.Start();
 		Game.ToGameplay();
-		Assert.True(Game.PlayUntil(() => Game.Active("ContinuePopup(Clone)"), clearLines: false));
+		Assert.True(Game.PlayUntilNoMoves());
 		int score = Game.Number("Score");
 		Game.Run("click NoButton", "wait 0.1");
 		Assert.Equal(score, PlayerDataManager.HighScore);

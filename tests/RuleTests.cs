@@ -33,7 +33,7 @@ public class RuleTests
 		Assert.True(board.CanPlaceShapeAt(line, At(4, 3)));
 		board.Tiles[1, 3].PlaceShape(line);
 		Assert.False(line.isPlaced);
-		Assert.Equal(1, board.Tiles.Cast<BoardTile>().Count(t => !t.IsVacant));
+		Assert.Equal(1, Game.Tiles.Count(t => !t.IsVacant));
 	}
 
 	[Fact]
@@ -51,7 +51,7 @@ public class RuleTests
 		Game.Run("wait 0.05");
 		Assert.Equal("45", Game.Text("Score"));
 		Assert.Equal(15, Engine.Objects.Count(o => o.GetComponent<TileContent>() != null && o.transform.parent == null));
-		Assert.All(Game.Board.Tiles.Cast<BoardTile>(), t => Assert.True(t.IsVacant && t.DetachContent() == null));
+		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant && t.DetachContent() == null));
 	}
 
 	[Fact]
@@ -94,7 +94,7 @@ public class RuleTests
 	{
 		Game.Start();
 		Game.ToGameplay();
-		var factory = Game.Find<ShapeFactory>();
+		var factory = Host.Find<ShapeFactory>();
 		factory.SetDifficultyConfig(new List<StageData.DifficultyChance>
 		{
 			new StageData.DifficultyChance { difficulty = ShapeDifficulty.Hard, percentage = 0 },
@@ -124,7 +124,7 @@ public class RuleTests
 		Game.Put("Single", 0, 0);
 		Assert.Equal("STAGE 3", Game.Text("Stage"));
 		Game.Put("Single", 2, 0);
-		Assert.Equal(2, Game.Find<StageManager>().CurrentStage);
+		Assert.Equal(2, Host.Find<StageManager>().CurrentStage);
 		Assert.Equal(13, PlayerDataManager.Coins);
 	}
 
@@ -191,9 +191,7 @@ public class RuleTests
 	public void ColorClearEatsTheMostCommonFoodAndNothingOnAnEmptyBoard()
 	{
 		Game.Start();
-		PlayerDataManager.UnlockBooster(BoosterType.ColorClear);
-		PlayerDataManager.AddBooster(BoosterType.ColorClear, 3);
-		PlayerDataManager.CurrentBooster = BoosterType.ColorClear;
+		Game.UsePet(BoosterType.ColorClear, 3);
 		Game.ToGameplay();
 		Game.Run("tap BoosterManager");
 		Assert.Equal("x3", Game.Text("BoosterAmount"));
@@ -201,16 +199,14 @@ public class RuleTests
 		Game.Fill(3, 5, 2, 2, TileContent.ContentType.Egg);
 		Game.Run("tap BoosterManager");
 		Assert.Equal("x2", Game.Text("BoosterAmount"));
-		Assert.Equal(Cells(0, 0, 1, 0), Game.Board.Tiles.Cast<BoardTile>().Where(t => !t.IsVacant).Select(t => At(t.xPos, t.yPos)));
+		Assert.Equal(Cells(0, 0, 1, 0), Game.Tiles.Where(t => !t.IsVacant).Select(t => At(t.xPos, t.yPos)));
 	}
 
 	[Fact]
 	public void ShapeSimplifierTrimsTheTrayUntilNothingIsLeftToTrim()
 	{
 		Game.Start();
-		PlayerDataManager.UnlockBooster(BoosterType.ShapeSimplifier);
-		PlayerDataManager.AddBooster(BoosterType.ShapeSimplifier, 5);
-		PlayerDataManager.CurrentBooster = BoosterType.ShapeSimplifier;
+		Game.UsePet(BoosterType.ShapeSimplifier, 5);
 		Game.ToGameplay();
 		while (Game.Tray.Any(s => s.Coordinates.Count > 1))
 		{
@@ -231,14 +227,14 @@ public class RuleTests
 		PlayerDataManager.AddBooster(BoosterType.SpaceClear, -3);
 		PlayerDataManager.AddCoins(30);
 		Game.ToGameplay();
-		Assert.True(Game.PlayUntil(() => Game.Active("ContinuePopup(Clone)"), clearLines: false));
+		Assert.True(Game.PlayUntilNoMoves());
 		Game.Run("click YesButton");
 		Assert.Equal(1, Game.Count("Analytics event chargePetFromGameOverShown"));
 		Game.Run("click BuyButton", "wait 0.1");
 		Assert.Equal(2, PlayerDataManager.GetBoosterAmount(BoosterType.SpaceClear));
 		Assert.False(Game.Active("ContinuePopup(Clone)") || Game.Active("GrayBackground"));
 		PlayerDataManager.AddBooster(BoosterType.SpaceClear, -2);
-		Assert.True(Game.PlayUntil(() => Game.Active("ContinuePopup(Clone)"), clearLines: false));
+		Assert.True(Game.PlayUntilNoMoves());
 		Game.Run("click YesButton", "click CloseButton");
 		Assert.False(Game.Active("ContinuePopup(Clone)"));
 		Assert.True(Game.Active("GameOverPopup(Clone)"));

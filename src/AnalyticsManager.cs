@@ -35,6 +35,11 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
     int videoAdsWatchedSession = 0;
 
     /// <summary>
+    /// Set by DebugClearUserData, so the deleted file is not written back in the same run.
+    /// </summary>
+    bool isUserDataCleared = false;
+
+    /// <summary>
     /// Event-name prefix per placement; a placement missing here makes the VideoAd methods throw
     /// KeyNotFoundException.
     /// </summary>
@@ -119,6 +124,7 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
     public void DebugClearUserData()
     {
         System.IO.File.Delete(FilePath);
+        isUserDataCleared = true;
     }
 
     #region Game Session
@@ -414,6 +420,8 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
 
     void SaveUserData()
     {
+        if (isUserDataCleared)
+            return;
         // Pretty-printed, and the whole file is overwritten on each save.
         string data = JsonUtility.ToJson(userData, true);
         File.WriteAllText(FilePath, data);

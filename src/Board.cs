@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -15,6 +16,7 @@ public class Board : MonoBehaviour
 
 	private BoardTile[,] tiles;
 	private Vector2Int? previewAnchor;
+	private List<Vector2Int> previewCoordinates = new List<Vector2Int>();
 	private List<BoardTile> previewedTiles = new List<BoardTile>();
 
 	public event Action<Shape> OnShapePlaced;
@@ -99,12 +101,13 @@ public class Board : MonoBehaviour
 	/// </summary>
 	public void ShowShapePreview(Shape shape, Vector2Int anchor)
 	{
-		if (previewAnchor == anchor)
+		if (previewAnchor == anchor && previewCoordinates.SequenceEqual(shape.Coordinates))
 		{
 			return;
 		}
 		ResetPreviewedTiles();
 		previewAnchor = anchor;
+		previewCoordinates = new List<Vector2Int>(shape.Coordinates);
 		if (!CanPlaceShapeAt(shape, anchor))
 		{
 			return;

@@ -39,7 +39,7 @@ public class ChargeBoosterPopup : MonoBehaviour {
         // Unsubscribed in OnDestroy; without that, the static event would keep calling into a
         // destroyed popup.
         PlayerDataManager.OnCoinChanged += UpdateCoinText;
-        VideoAdsManager.CacheVideoAd(VideoAdsManager.VideoPlacement.ChargeBoosterPopup);
+        VideoAdsManager.CacheVideoAd(isContinueScreen ? VideoAdsManager.VideoPlacement.NoMovesChargeBoosterPopup : VideoAdsManager.VideoPlacement.ChargeBoosterPopup);
         if (isContinueScreen)
             Misavan.Singleton<AnalyticsManager>.Instance.NoMovesChargePetShown(booster.Type.ToString(),numberOfCharges*booster.Cost);
         else
@@ -78,7 +78,7 @@ public class ChargeBoosterPopup : MonoBehaviour {
 
             VideoAdsPopup popup = VideoAdsPopup.GetInstance();
             popup.transform.SetParent(this.transform.parent, false);
-            popup.Init(VideoAdsManager.VideoPlacement.ChargeBoosterPopup, (bool isSuccess) =>
+            popup.Init(isContinueScreen ? VideoAdsManager.VideoPlacement.NoMovesChargeBoosterPopup : VideoAdsManager.VideoPlacement.ChargeBoosterPopup, (bool isSuccess) =>
             {
                 background.gameObject.SetActive(true);
             });

@@ -73,8 +73,8 @@ public class MainMenuUI : MonoBehaviour
 		rankSlider.value = rankPercent;
         highScoreText.text = "Highscore\n " +  PlayerDataManager.HighScore;
 
-		// The ads button starts hidden; this method never turns it on.
-		adsButton.gameObject.SetActive(false);
+		// The ads button shows only while the main menu's video is ready.
+		adsButton.gameObject.SetActive(VideoAdsManager.HasVideoAd(VideoAdsManager.VideoPlacement.MainMenuButton));
 		adsButton.onClick.AddListener(ShowVideoAds);
 		settingsButton.onClick.AddListener(ShowSettingsButton);
 

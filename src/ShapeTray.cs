@@ -205,6 +205,7 @@ public class ShapeTray : MonoBehaviour
                     // The index is cleared before DestroyShape, since removal shifts currentShapes
                     // and the old index would be stale.
                     currentMovingShape = -1;
+                    board.ResetPreviewedTiles();
                     DestroyShape(currentHoldShape);
                 }
             }

@@ -80,7 +80,9 @@ public static class Host
 				Engine.Broadcast("OnMouseDown", target);
 				break;
 			case "drag":
-				Execute("press " + words[1]);
+				var pressed = Execute("press " + words[1]);
+				if (pressed != "")
+					return pressed;
 				Execute("move " + words[2] + " " + words[3]);
 				return Execute("release");
 			case "press":

@@ -26,7 +26,7 @@ public static class Game
 
 	public static void Start(bool debug = false, int seed = 7)
 	{
-		Engine.Reset();
+		End();
 		Engine.Exceptions.Clear();
 		Logs.Clear();
 		Engine.Log = Logs.Add;
@@ -38,10 +38,23 @@ public static class Game
 		Restart(debug, seed);
 	}
 
-	/// <summary>A new start of the app on the same data: statics are read again from the files.</summary>
+	/// <summary>Ends the app and deletes its data folder.</summary>
+	public static void End()
+	{
+		Engine.Reset();
+		if (DataFolder != null && Directory.Exists(DataFolder))
+			Directory.Delete(DataFolder, true);
+	}
+
+	/// <summary>
+	/// A new start of the app on the same data: statics are read again from the files, and the mixer
+	/// holds no volumes until the game sets them.
+	/// </summary>
 	public static void Restart(bool debug = false, int seed = 7)
 	{
 		Engine.Reset();
+		var mixer = Resources.Load<UnityEngine.Audio.AudioMixer>("MainMixer");
+		((System.Collections.IDictionary)mixer.GetType().GetField("parameters", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(mixer)).Clear();
 		foreach (var name in new[] { "OnCoinChanged", "OnRankUp" })
 			typeof(PlayerDataManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		RerunProfileLoad();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using StandIn;
@@ -7,11 +8,13 @@ using VideoAds;
 using Xunit;
 
 /// <summary>One short test for each job the game must do, played as a player plays it.</summary>
-public class JobTests
+public class JobTests : System.IDisposable
 {
+	public void Dispose() { Game.End(); }
+
 	private static float Volume(string parameter)
 	{
-		Resources.Load<AudioMixer>("MainMixer").GetFloat(parameter, out var volume);
+		Assert.True(Resources.Load<AudioMixer>("MainMixer").GetFloat(parameter, out var volume));
 		return volume;
 	}
 
@@ -19,9 +22,12 @@ public class JobTests
 	public void LoadingScreenPreparesAndOpensTheMainScreenWithMusic()
 	{
 		Game.Start();
+		AudioManager.ToggleMusicVolume();
+		Game.Restart();
 		Game.Run("wait 1.9");
 		Assert.Equal("Loading", Engine.ActiveSceneName);
-		Assert.Equal(0f, Volume("MusicVolume"));
+		Assert.Equal(-80f, Volume("MusicVolume"));
+		Assert.Equal(0f, Volume("SndFxVolume"));
 		Assert.Equal(1, Game.Count("Analytics event firstTimeLoading"));
 		Assert.True(VideoAdsManager.HasVideoAd(VideoAdsManager.VideoPlacement.MainMenuButton));
 		Game.Run("wait 0.2");
@@ -51,7 +57,6 @@ public class JobTests
 		Game.Run("click PlayButton");
 		Assert.Equal("Gameplay", Engine.ActiveSceneName);
 		Assert.Equal(3, Game.Tray.Count);
-		Game.Run("click HomeButton", "wait 0.1");
 		Game.Start();
 		Game.ToMenu();
 		Game.Run("tap PetChanger", "wait 0.1", "click PetPlayButton");
@@ -68,13 +73,14 @@ public class JobTests
 		Assert.False(Game.Active("RestartButton") || Game.Active("HomeButton"));
 		Game.Run("tap PetChanger", "wait 0.1");
 		Assert.False(Game.Active("PetChangerPopup(Clone)"));
-		Game.Run("click SoundButton", "click CloseButton");
-		Assert.True(AudioManager.SndfxMuted);
+		Game.Run("click SoundButton", "click MusicButton", "click CloseButton");
+		Assert.True(AudioManager.SndfxMuted && AudioManager.MusicMuted);
 		Assert.Equal(-80f, Volume("SndFxVolume"));
 
 		Game.Restart();
 		Game.ToMenu();
-		Assert.True(AudioManager.SndfxMuted);
+		Assert.Equal(-80f, Volume("SndFxVolume"));
+		Assert.Equal(-80f, Volume("MusicVolume"));
 		Game.Run("click PlayButton", "click SettingsButton", "drag 0 3 3");
 		Assert.True(Game.Active("RestartButton"));
 		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
@@ -138,14 +144,21 @@ public class JobTests
 	{
 		Game.Start();
 		Game.ToMenu();
+		Game.Run("click AdsButton", "click WatchButton");
+		Assert.Equal("20", Game.Text("Coins"));
 		Game.Run("tap PetChanger", "wait 0.1", "click RightArrow", "click RightArrow", "click UnlockButton");
 		Assert.Equal("Get 25 more coins by watching a Video!", Game.Text("Description"));
 		Game.Run("click WatchButton");
-		Assert.Equal(25, PlayerDataManager.Coins);
+		Assert.Equal(45, PlayerDataManager.Coins);
 		Assert.False(Game.Active("VideoAdsPopup(Clone)"));
 		Game.Run("click UnlockButton");
 		Assert.Equal("You don't have enough coins for this!", Game.Text("Description"));
 		Assert.False(Game.Active("WatchButton"));
+	}
+
+	private static IEnumerable<Vector2Int> Previewed()
+	{
+		return Game.Tiles.Where(t => t.GetComponentsInChildren<SpriteRenderer>()[1].enabled).Select(t => new Vector2Int(t.xPos, t.yPos)).OrderBy(c => c.ToString());
 	}
 
 	[Fact]
@@ -162,12 +175,14 @@ public class JobTests
 		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 
 		Game.Run("press " + index, "move 3 3");
-		var target = Game.Board.Tiles[3 + shape.Coordinates[0].x, 3 + shape.Coordinates[0].y];
-		Assert.True(target.GetComponentsInChildren<SpriteRenderer>()[1].enabled);
+		Assert.Equal(shape.Coordinates.Select(c => c + new Vector2Int(3, 3)).OrderBy(c => c.ToString()), Previewed());
 		var before = shape.Coordinates.ToList();
-		Game.Run("key S");
+		Game.Run("key S", "move 3 3");
 		Assert.Equal(before.Select(c => new Vector2Int(c.y, -c.x)), shape.Coordinates);
-		Game.Run("key W", "release");
+		Assert.Equal(shape.Coordinates.Select(c => c + new Vector2Int(3, 3)).OrderBy(c => c.ToString()), Previewed());
+		Game.Run("key W");
+		Assert.Empty(Previewed());
+		Game.Run("release");
 		Assert.Equal(2, Game.Tray.Count);
 		Assert.All(Game.Tiles, t => Assert.True(t.IsVacant));
 
@@ -260,8 +275,13 @@ public class JobTests
 		Game.Run("click YesButton", "wait 0.1");
 		Assert.False(Game.Active("ContinuePopup(Clone)") || Game.Active("GrayBackground") || pet.GetBool("IsCrying"));
 		Assert.Equal(2, PlayerDataManager.GetBoosterAmount(BoosterType.SpaceClear));
+		PlayerDataManager.AddBooster(BoosterType.SpaceClear, -2);
 		Assert.True(Game.PlayUntilNoMoves());
-		Game.Run("click NoButton");
+		int coins = PlayerDataManager.Coins;
+		Game.Run("click YesButton", "click BuyButton", "click WatchButton");
+		Assert.Equal(coins + 30, PlayerDataManager.Coins);
+		Assert.Equal(1, Game.Count("Analytics event gameOverPetChargeScreenVdoAdsShown"));
+		Game.Run("click CloseButton", "click NoButton");
 		Assert.True(Game.Active("GameOverPopup(Clone)"));
 	}
 
@@ -309,11 +329,6 @@ public class JobTests
 	{
 		Game.Start();
 		Game.ToMenu();
-		for (int i = 0; i < 100 && Game.Count("userCountry = CC") == 0; i++)
-		{
-			System.Threading.Thread.Sleep(20);
-			Game.Run("wait 0.05");
-		}
 		Assert.Equal(1, Game.Count("Analytics user property userCountry = CC"));
 		Game.Run("click PlayButton");
 		Game.Restart();
@@ -355,6 +370,12 @@ public class JobTests
 		Game.Run("click ClearData");
 		Assert.Equal(0, PlayerDataManager.Coins);
 		Assert.False(PlayerDataManager.IsBoosterUnlocked(BoosterType.SpaceClear));
+		Game.Run("quit");
 		Assert.False(File.Exists(Path.Combine(Game.DataFolder, "UserDataA.json")));
+		Game.Restart(debug: true);
+		Game.ToMenu();
+		Assert.Equal(2, Game.Logs.Where(l => l.Contains("user property userId")).Distinct().Count());
+		Assert.Equal(2, Game.Count("Analytics event firstTimeLoading"));
+		Assert.Equal(2, Game.Count("Analytics user property sessionsPlayed = 1"));
 	}
 }

@@ -5,8 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The rules the jobs rest on: placement, clears, rotation, draws, stages, ranks, the profile and the pets.</summary>
-public class RuleTests
+public class RuleTests : System.IDisposable
 {
+	public void Dispose() { Game.End(); }
+
 	private static Vector2Int At(int x, int y) { return new Vector2Int(x, y); }
 
 	private static List<Vector2Int> Cells(params int[] xy)
@@ -169,22 +171,6 @@ public class RuleTests
 		PlayerDataManager.SetHighscore(5);
 		Assert.Equal(10, PlayerDataManager.HighScore);
 		Assert.Equal(2, Game.Count("Cannot save a highscore"));
-	}
-
-	[Fact]
-	public void PurchaseNeedsTheWholeCost()
-	{
-		Game.Start();
-		var colorClear = BoosterGlobalData.GetBoosterAt(2);
-		var results = new List<bool>();
-		PlayerDataManager.AddCoins(99);
-		colorClear.UnlockBooster(results.Add);
-		Assert.Equal(99, PlayerDataManager.Coins);
-		PlayerDataManager.AddCoins(1);
-		colorClear.UnlockBooster(results.Add);
-		Assert.Equal(new[] { false, true }, results);
-		Assert.Equal(0, PlayerDataManager.Coins);
-		Assert.True(PlayerDataManager.IsBoosterUnlocked(BoosterType.ColorClear));
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Unity's SceneManagement, Networking, Audio and Rendering modules. Scene loads go to
-// the stand-in's run loop; UnityWebRequest makes a real HTTP request with HttpClient; the audio
-// mixer keeps its parameters and plays nothing.
+// the stand-in's run loop; UnityWebRequest makes a real HTTP request with HttpClient and has the
+// response when it is sent, since frames are not real time; the audio mixer keeps its parameters
+// and plays nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +58,9 @@ namespace UnityEngine.Networking
 		{
 			if (client == null)
 				client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-			return new UnityWebRequestAsyncOperation { task = Send() };
+			var task = Send();
+			task.Wait();
+			return new UnityWebRequestAsyncOperation { task = task };
 		}
 
 		private async Task Send()

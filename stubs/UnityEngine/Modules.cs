@@ -33,12 +33,7 @@ namespace UnityEngine.Networking
 		public string text { get; internal set; } = "";
 	}
 
-	public class UnityWebRequestAsyncOperation : AsyncOperation
-	{
-		internal Task task;
-
-		public override bool isDone { get { return task.IsCompleted; } }
-	}
+	public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
 	public class UnityWebRequest : IDisposable
 	{
@@ -58,9 +53,8 @@ namespace UnityEngine.Networking
 		{
 			if (client == null)
 				client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-			var task = Send();
-			task.Wait();
-			return new UnityWebRequestAsyncOperation { task = task };
+			Send().Wait();
+			return new UnityWebRequestAsyncOperation();
 		}
 
 		private async Task Send()

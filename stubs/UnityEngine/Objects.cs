@@ -274,10 +274,7 @@ namespace UnityEngine
 		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public virtual bool isDone { get { return true; } }
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }

@@ -21,6 +21,11 @@ public class ChargeBoosterPopup : MonoBehaviour {
     private System.Action<bool> purchaseCallback;
     private bool isContinueScreen;
 
+    private VideoAdsManager.VideoPlacement VideoPlacement
+    {
+        get { return isContinueScreen ? VideoAdsManager.VideoPlacement.NoMovesChargeBoosterPopup : VideoAdsManager.VideoPlacement.ChargeBoosterPopup; }
+    }
+
     public void Init(Booster booster, bool isContinue, System.Action<bool> purchaseCallback = null)
     {
         isContinueScreen = isContinue;
@@ -39,7 +44,7 @@ public class ChargeBoosterPopup : MonoBehaviour {
         // Unsubscribed in OnDestroy; without that, the static event would keep calling into a
         // destroyed popup.
         PlayerDataManager.OnCoinChanged += UpdateCoinText;
-        VideoAdsManager.CacheVideoAd(isContinueScreen ? VideoAdsManager.VideoPlacement.NoMovesChargeBoosterPopup : VideoAdsManager.VideoPlacement.ChargeBoosterPopup);
+        VideoAdsManager.CacheVideoAd(VideoPlacement);
         if (isContinueScreen)
             Misavan.Singleton<AnalyticsManager>.Instance.NoMovesChargePetShown(booster.Type.ToString(),numberOfCharges*booster.Cost);
         else
@@ -78,7 +83,7 @@ public class ChargeBoosterPopup : MonoBehaviour {
 
             VideoAdsPopup popup = VideoAdsPopup.GetInstance();
             popup.transform.SetParent(this.transform.parent, false);
-            popup.Init(isContinueScreen ? VideoAdsManager.VideoPlacement.NoMovesChargeBoosterPopup : VideoAdsManager.VideoPlacement.ChargeBoosterPopup, (bool isSuccess) =>
+            popup.Init(VideoPlacement, (bool isSuccess) =>
             {
                 background.gameObject.SetActive(true);
             });

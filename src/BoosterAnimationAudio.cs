@@ -102,6 +102,7 @@ public class BoosterAnimationAudio : MonoBehaviour
         cryingClipsIndex = 0;
 
         cryingAudio.clip = cryingClips[cryingClipsIndex];
+        cryingAudio.Play();
 
         while (true)
         {

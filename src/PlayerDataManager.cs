@@ -227,6 +227,8 @@ public static class PlayerDataManager {
         }
         data = new PlayerData();
         data.Init();
+        rankManager = new RankManager(data.exp);
+        rankManager.OnRankUp += RaiseRankUp;
         SaveData ();
     }
 

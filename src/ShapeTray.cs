@@ -75,8 +75,8 @@ public class ShapeTray : MonoBehaviour
             shape.transform.SetParent(transform);
             shape.transform.localScale = new Vector3(shapeScale, shapeScale, shapeScale);
             // Shapes are spread evenly across trayLength. Example: 3 shapes over 30 sit at -15, 0
-            // and 15. A single shape divides by zero.
-            shape.initialPosition = new Vector3(-trayLength / 2 + trayLength / (numberOfShapes - 1) * i, 0, 0);
+            // and 15. A single shape sits at 0.
+            shape.initialPosition = new Vector3(numberOfShapes > 1 ? -trayLength / 2 + trayLength / (numberOfShapes - 1) * i : 0, 0, 0);
             // Offsetting by Center puts each shape's visual middle on its slot.
             shape.transform.localPosition = shape.initialPosition - shape.Center;
         }

@@ -33,7 +33,6 @@ public static class Game
 		DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = DataFolder;
 		Directory.CreateDirectory(DataFolder);
-		PlayerDataManager.ClearData();
 		PlayerPrefs.DeleteAll();
 		Restart(debug, seed);
 	}
@@ -62,9 +61,10 @@ public static class Game
 		Host.Start(DataFolder, seed);
 	}
 
-	/// <summary>PlayerDataManager loads the profile in its static constructor, which a new process would run again.</summary>
+	/// <summary>PlayerDataManager loads the profile in its static constructor, which a new process would run again on default statics.</summary>
 	private static void RerunProfileLoad()
 	{
+		typeof(PlayerDataManager).GetField("data", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, default(PlayerData));
 		var method = new DynamicMethod("RerunProfileLoad", null, Type.EmptyTypes, typeof(PlayerDataManager), true);
 		var il = method.GetILGenerator();
 		il.Emit(OpCodes.Call, typeof(PlayerDataManager).TypeInitializer);

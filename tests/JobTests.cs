@@ -367,8 +367,11 @@ public class JobTests : System.IDisposable
 		Game.Run("click AddCoins", "click AddShapeSimplifier");
 		Assert.Equal("30", Game.Text("Coins"));
 		Assert.Equal(3, PlayerDataManager.GetBoosterAmount(BoosterType.ShapeSimplifier));
+		PlayerDataManager.AddExpFromScore(100);
+		Assert.Equal(1, PlayerDataManager.Rank);
 		Game.Run("click ClearData");
 		Assert.Equal(0, PlayerDataManager.Coins);
+		Assert.Equal((0, 0, 10), (PlayerDataManager.Rank, PlayerDataManager.Exp, PlayerDataManager.ExpToNextRank));
 		Assert.False(PlayerDataManager.IsBoosterUnlocked(BoosterType.SpaceClear));
 		Game.Run("quit");
 		Assert.False(File.Exists(Path.Combine(Game.DataFolder, "UserDataA.json")));

@@ -4,7 +4,8 @@ using ChartboostSDK;
 namespace VideoAds {
     public class ChartboostProvider : BaseAdProvider {
         /// <summary>
-        /// Only one callback is kept; each ShowRewardedVideo replaces the previous one.
+        /// Only one callback is kept; each ShowRewardedVideo replaces the previous one, and it is
+        /// cleared once it has fired.
         /// </summary>
         private System.Action<bool> rewardVideoCallback;
 
@@ -46,7 +47,9 @@ namespace VideoAds {
             // Load failure reports false so the caller is not left waiting.
             Debug.LogError("ChartboostVideoAds.didFailToLoadRewardedVideo >> Couldn't load video for location " + location.ToString() + " Error Code : " + error.ToString());
             if (rewardVideoCallback != null) {
-                rewardVideoCallback(false);
+                var callback = rewardVideoCallback;
+                rewardVideoCallback = null;
+                callback(false);
             }   
         }
 
@@ -61,7 +64,9 @@ namespace VideoAds {
         void didCompleteRewardedVideo(CBLocation location, int amount) {
             Debug.Log("ChartboostVideoAds.didCompleteRewardedVideo >> " + location);
             if (rewardVideoCallback != null) {
-                rewardVideoCallback(true);
+                var callback = rewardVideoCallback;
+                rewardVideoCallback = null;
+                callback(true);
             }
         }
 
@@ -79,10 +84,10 @@ namespace VideoAds {
 
         void didDismissRewardedVideo(CBLocation location) {
             Debug.Log("ChartboostVideoAds.didDismissRewardedVideo >> " + location);
-            // The callback is not cleared after firing, so any later complete, dismiss or load
-            // failure calls it again.
             if (rewardVideoCallback != null) {
-                rewardVideoCallback(false);
+                var callback = rewardVideoCallback;
+                rewardVideoCallback = null;
+                callback(false);
             }
         }
     }

@@ -172,7 +172,7 @@ public class BoosterManager : MonoBehaviour
 
 		if (continueCallback != null)
 		{
-			Misavan.Singleton<AnalyticsManager>.Instance.NoMovesUsePetButtonPressed(BoosterType.ToString(), PlayerDataManager.GetBoosterAmount(booster.Type));
+			AnalyticsManager.Instance.NoMovesUsePetButtonPressed(BoosterType.ToString(), PlayerDataManager.GetBoosterAmount(booster.Type));
 		}
 
 		booster.Tap();

@@ -46,9 +46,9 @@ public class ChargeBoosterPopup : MonoBehaviour {
         PlayerDataManager.OnCoinChanged += UpdateCoinText;
         VideoAdsManager.CacheVideoAd(VideoPlacement);
         if (isContinueScreen)
-            Misavan.Singleton<AnalyticsManager>.Instance.NoMovesChargePetShown(booster.Type.ToString(),numberOfCharges*booster.Cost);
+            AnalyticsManager.Instance.NoMovesChargePetShown(booster.Type.ToString(),numberOfCharges*booster.Cost);
         else
-            Misavan.Singleton<AnalyticsManager>.Instance.PetChargeShown(booster.Type.ToString(), numberOfCharges * booster.Cost);
+            AnalyticsManager.Instance.PetChargeShown(booster.Type.ToString(), numberOfCharges * booster.Cost);
     }
 
     private void UpdateCoinText(int amount = 0)
@@ -61,9 +61,9 @@ public class ChargeBoosterPopup : MonoBehaviour {
         // Example: numberOfCharges 3 and Cost 20 gives 60 coins.
         int cost = numberOfCharges * booster.Cost;
         if (isContinueScreen)
-            Misavan.Singleton<AnalyticsManager>.Instance.NoMovesChargePetPressed(booster.Type.ToString(), cost);
+            AnalyticsManager.Instance.NoMovesChargePetPressed(booster.Type.ToString(), cost);
         else 
-            Misavan.Singleton<AnalyticsManager>.Instance.PetChargePressed(booster.Type.ToString(), cost);
+            AnalyticsManager.Instance.PetChargePressed(booster.Type.ToString(), cost);
 
         if (PlayerDataManager.Coins >= cost)
         {

@@ -20,13 +20,13 @@ public class PurchaseUnlockCondition : BoosterUnlockCondition
 	/// </summary>
 	public override void UnlockBooster(Action<bool> callback = null)
 	{
-		Misavan.Singleton<AnalyticsManager>.Instance.PetPurchasePressed(booster.Type.ToString(), unlockCost);
+		AnalyticsManager.Instance.PetPurchasePressed(booster.Type.ToString(), unlockCost);
 
 		// The purchase-pressed event is logged before the coin check, so it counts failed attempts
 		// too.
 		if (PlayerDataManager.Coins >= unlockCost)
 		{
-			Misavan.Singleton<AnalyticsManager>.Instance.PetPurchaseSuccess(booster.Type.ToString(), unlockCost);
+			AnalyticsManager.Instance.PetPurchaseSuccess(booster.Type.ToString(), unlockCost);
 
 			PlayerDataManager.DeductCoins(unlockCost);
 			PlayerDataManager.UnlockBooster(booster.Type);

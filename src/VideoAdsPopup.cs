@@ -31,7 +31,7 @@ public class VideoAdsPopup : MonoBehaviour
         }
         else
         {
-            Misavan.Singleton<AnalyticsManager>.Instance.VideoAdShown(placement);
+            AnalyticsManager.Instance.VideoAdShown(placement);
             if(placement == VideoAdsManager.VideoPlacement.FreeCoins)
                 title.text = "Get more coins!";
             else
@@ -48,7 +48,7 @@ public class VideoAdsPopup : MonoBehaviour
     }
     private void PlayVideo()
     {
-        Misavan.Singleton<AnalyticsManager>.Instance.VideoAdClicked(placement);
+        AnalyticsManager.Instance.VideoAdClicked(placement);
         VideoAdsManager.ShowVideoAd(placement, VideoWatchedCallback);
     }
 
@@ -57,7 +57,7 @@ public class VideoAdsPopup : MonoBehaviour
         // The popup closes only on success; on failure it stays open and still reports false.
         if (isSuccess)
         {
-            Misavan.Singleton<AnalyticsManager>.Instance.VideoAdSuccess(placement);
+            AnalyticsManager.Instance.VideoAdSuccess(placement);
             ClosePopup();
         }
         if (rewardedCallback != null)

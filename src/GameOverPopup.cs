@@ -46,12 +46,12 @@ public class GameOverPopup : MonoBehaviour {
     private void AnimateExpBar(int initialExp,int finalExp,int expToNextRank)
     {
         // The bar has a 10% floor. Example: 5 of 100 exp shows 0.1.
-        float initialExpPercentage = (float)initialExp / (float)expToNextRank;
+        float initialExpPercentage = (float)initialExp / expToNextRank;
         // A zero expToNextRank gives a float infinity or NaN here, not an exception.
         if (initialExpPercentage >= 0 && initialExpPercentage < .1f)
             initialExpPercentage = .1f;
         expSlider.value = initialExpPercentage;
-        float finalExpPercentage = (float)finalExp / (float)expToNextRank;
+        float finalExpPercentage = (float)finalExp / expToNextRank;
         if (finalExpPercentage - initialExpPercentage > 0.1f)//only animate if diff is > 10%
         {
             Sequence seq = DOTween.Sequence();

@@ -62,7 +62,7 @@ public class MainMenuUI : MonoBehaviour
         // Rank is stored zero-based and shown one-based.
         rankText.text = "Rank " + (PlayerDataManager.Rank + 1).ToString();
 		// ExpToNextRank of zero would give a non-finite ratio here.
-		var rankPercent = (float)PlayerDataManager.Exp / (float)PlayerDataManager.ExpToNextRank;
+		var rankPercent = (float)PlayerDataManager.Exp / PlayerDataManager.ExpToNextRank;
 
 		// A small nonzero progress shows at least 10% so the fill stays visible.
 		if(rankPercent > 0 && rankPercent < 0.1f)

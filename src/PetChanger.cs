@@ -73,7 +73,7 @@ public class PetChanger : MonoBehaviour
         }
         SetupSelectedPetGraphic(selectedIndex);
 
-        petChangerPopup = Instantiate<PetChangerPopup>(petChangerPopupPrefab);
+        petChangerPopup = Instantiate(petChangerPopupPrefab);
         petChangerPopup.transform.SetParent(popupParent, false);
         petChangerPopup.Init(this);
         // The popup is built once and hidden at once; ShowScreen later reactivates it.

@@ -40,7 +40,7 @@ public class PetChangerPopup : MonoBehaviour
 
     public void Init(PetChanger petChanger)
     {
-        (petSpriteParent.gameObject.GetComponent<HorizontalLayoutGroup>() as HorizontalOrVerticalLayoutGroup).spacing = distanceBetweenSprites;
+        petSpriteParent.gameObject.GetComponent<HorizontalLayoutGroup>().spacing = distanceBetweenSprites;
         // Base x used as the origin for all scroll positions.
         initialPetListPos = petSpriteParent.anchoredPosition.x;
         this.petChanger = petChanger;

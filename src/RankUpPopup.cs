@@ -26,7 +26,7 @@ public class RankUpPopup : MonoBehaviour {
         {
             CoinsReward reward = rankUpInfo.reward as CoinsReward;
             rewardText.text = "Bonus Coins!";
-            rewardImage.sprite = coinSprite as Sprite;
+            rewardImage.sprite = coinSprite;
             amountText.text = reward.coinsAmount.ToString();
         }
         else if(rankUpInfo.reward is BoosterChargesReward)

@@ -162,7 +162,7 @@ public class ShapeTray : MonoBehaviour
             else
             {
                 Shape currentHoldShape = currentShapes[currentMovingShape];
-                Vector3 pointerPosition = (Vector3)input.GetPointerPosition();
+                Vector3 pointerPosition = input.GetPointerPosition();
                 // z sets the depth from the camera that ScreenToWorldPoint uses.
                 pointerPosition.z = 2f;
                 currentHoldShape.transform.position = Vector3.MoveTowards(

@@ -83,7 +83,7 @@ public class VideoAdsPopup : MonoBehaviour
             prefab = Resources.Load<VideoAdsPopup>("Popups/VideoAdsPopup");
             Resources.UnloadUnusedAssets();
         }
-        VideoAdsPopup instance = Instantiate(prefab) as VideoAdsPopup;
+        VideoAdsPopup instance = Instantiate(prefab);
         return instance;
     }
 }

@@ -25,7 +25,7 @@ namespace Misavan {
 
         public static void KillGameObject () {
             if (Instance != null) {
-                Destroy (Singleton<T>.instance.gameObject);
+                Destroy (instance.gameObject);
                 instance = null;
             }
         }

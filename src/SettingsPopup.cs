@@ -93,7 +93,6 @@ public class SettingsPopup : MonoBehaviour
             prefab = Resources.Load<SettingsPopup>("Popups/SettingsPopup");
             Resources.UnloadUnusedAssets();
         }
-        SettingsPopup instance = Instantiate(prefab);
-        return instance;
+        return Instantiate(prefab);
     }
 }

@@ -114,14 +114,12 @@ public class ShapeTray : MonoBehaviour
     /// </summary>
     private bool CanPlaceShape(Shape shape)
     {
-        bool canPlaceShape = false;
         for (int b = 0; b < board.Columns; b++)
         {
             for (int d = 0; d < board.Rows; d++)
             {
                 if (board.CanPlaceShapeAt(shape, new Vector2Int(b, d)))
                 {
-                    canPlaceShape = true;
                     shape.Activate();
                     return true;
                 }

@@ -83,7 +83,6 @@ public class VideoAdsPopup : MonoBehaviour
             prefab = Resources.Load<VideoAdsPopup>("Popups/VideoAdsPopup");
             Resources.UnloadUnusedAssets();
         }
-        VideoAdsPopup instance = Instantiate(prefab);
-        return instance;
+        return Instantiate(prefab);
     }
 }

@@ -337,7 +337,7 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
         LogEvent(eventName, param);
 
         // Only a completed video advances the watch counters.
-        UpdataVideoAdSuccessUserData();
+        UpdateVideoAdSuccessUserData();
     }
 
     public void NoVideoAdsAvailable(string location)
@@ -373,7 +373,7 @@ public class AnalyticsManager : Misavan.Singleton<AnalyticsManager>
         }
     }
 
-    void UpdataVideoAdSuccessUserData()
+    void UpdateVideoAdSuccessUserData()
     {
         userData.videoAdsWatchedTotal++;
         videoAdsWatchedSession++;

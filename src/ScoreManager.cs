@@ -117,8 +117,8 @@ public class ScoreManager : MonoBehaviour
 			}
 			multipleLineGraphic.sprite = multipleLinesSprites[spriteIndex];
 			multipleLineGraphic.gameObject.SetActive(true);
-			Sequence sequence1 = DOTween.Sequence();
-			sequence1.Append(multipleLineGraphic.DOFade(1, 0.5f))
+			Sequence graphicSequence = DOTween.Sequence();
+			graphicSequence.Append(multipleLineGraphic.DOFade(1, 0.5f))
 				.AppendInterval(0.5f)
 				.Append(multipleLineGraphic.DOFade(0, 0.5f))
 				.AppendCallback(() => multipleLineGraphic.gameObject.SetActive(false));

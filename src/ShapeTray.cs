@@ -114,11 +114,11 @@ public class ShapeTray : MonoBehaviour
     /// </summary>
     private bool CanPlaceShape(Shape shape)
     {
-        for (int b = 0; b < board.Columns; b++)
+        for (int x = 0; x < board.Columns; x++)
         {
-            for (int d = 0; d < board.Rows; d++)
+            for (int y = 0; y < board.Rows; y++)
             {
-                if (board.CanPlaceShapeAt(shape, new Vector2Int(b, d)))
+                if (board.CanPlaceShapeAt(shape, new Vector2Int(x, y)))
                 {
                     shape.Activate();
                     return true;
@@ -142,10 +142,10 @@ public class ShapeTray : MonoBehaviour
             if (currentMovingShape < 0)
             {
                 Ray ray = Camera.main.ScreenPointToRay(input.GetPointerPosition());
-                RaycastHit2D ray2d = Physics2D.GetRayIntersection(ray);
-                if (ray2d.collider != null)
+                RaycastHit2D hit = Physics2D.GetRayIntersection(ray);
+                if (hit.collider != null)
                 {
-                    Shape shapeHit = ray2d.collider.transform.GetComponent<Shape>();
+                    Shape shapeHit = hit.collider.transform.GetComponent<Shape>();
                     if (shapeHit != null)
                     {
                         currentMovingShape = currentShapes.FindIndex(a => a == shapeHit);
@@ -171,13 +171,13 @@ public class ShapeTray : MonoBehaviour
                 // A ray straight down the z axis from the shape's origin finds the board tile
                 // below it for preview and placement.
                 Ray ray = new Ray(currentHoldShape.transform.position, Vector3.forward);
-                RaycastHit2D ray2d = Physics2D.GetRayIntersection(ray);
-                if (ray2d.collider != null)
+                RaycastHit2D hit = Physics2D.GetRayIntersection(ray);
+                if (hit.collider != null)
                 {
-                    BoardTile t = ray2d.collider.gameObject.GetComponent<BoardTile>();
-                    if (t != null)
+                    BoardTile tile = hit.collider.gameObject.GetComponent<BoardTile>();
+                    if (tile != null)
                     {
-                        t.ShowShapePreview(currentHoldShape);
+                        tile.ShowShapePreview(currentHoldShape);
                     }
                     else
                     {
@@ -214,13 +214,13 @@ public class ShapeTray : MonoBehaviour
             {
                 Shape currentHoldShape = currentShapes[currentMovingShape];
                 Ray ray = new Ray(currentHoldShape.transform.position, Vector3.forward);
-                RaycastHit2D ray2d = Physics2D.GetRayIntersection(ray);
-                if (ray2d.collider != null)
+                RaycastHit2D hit = Physics2D.GetRayIntersection(ray);
+                if (hit.collider != null)
                 {
-                    BoardTile t = ray2d.collider.gameObject.GetComponent<BoardTile>();
-                    if (t != null)
+                    BoardTile tile = hit.collider.gameObject.GetComponent<BoardTile>();
+                    if (tile != null)
                     {
-                        t.PlaceShape(currentHoldShape);
+                        tile.PlaceShape(currentHoldShape);
                     }
                 }
                 // A shape that didn't land on the board snaps back to its tray slot and shrinks

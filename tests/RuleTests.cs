@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: placement, clears, rotation, draws, stages, ranks, the profile and the pets.</summary>
+/// <summary>The rules that play rests on: placement, clears, rotation, draws, stages, ranks, the profile and the pets.</summary>
 public class RuleTests : System.IDisposable
 {
 	public void Dispose() { Game.End(); }

@@ -7,8 +7,8 @@ using UnityEngine.Audio;
 using VideoAds;
 using Xunit;
 
-/// <summary>One short test for each job the game must do, played as a player plays it.</summary>
-public class JobTests : System.IDisposable
+/// <summary>One short test for each thing the game must do, played as a player plays it.</summary>
+public class PlayTests : System.IDisposable
 {
 	public void Dispose() { Game.End(); }
 
